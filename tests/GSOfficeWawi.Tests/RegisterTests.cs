@@ -79,6 +79,18 @@ namespace GSOfficeWawi.Tests
         }
 
         [Fact]
+        public void Supports_CreateUpdateReadOnly()
+        {
+            var binding = new ErpBinding();
+            Assert.True(binding.Supports(ErpSupports.CreateRecord));
+            Assert.True(binding.Supports(ErpSupports.UpdateRecord));
+            Assert.True(binding.Supports(ErpSupports.ReadRecord));
+            Assert.False(binding.Supports(ErpSupports.DeleteRecord));
+            Assert.False(binding.Supports(ErpSupports.Attachments));
+            Assert.False(binding.Supports((ErpSupports)99));
+        }
+
+        [Fact]
         public void Login_WithoutRegistration_GivesNoSession()
         {
             var binding = new ErpBinding();
