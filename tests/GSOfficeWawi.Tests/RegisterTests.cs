@@ -9,7 +9,8 @@ using Xunit;
 namespace GSOfficeWawi.Tests
 {
     /// <summary>
-    /// The licence check and what it guards. No test has a valid code: each runs with none stored.
+    /// ErpBinding and ErpSession as Cobra calls them: the licence check and what it guards, the
+    /// capabilities and the toolbar. No test has a valid code: each runs with none stored.
     /// </summary>
     public class RegisterTests
     {
