@@ -8,7 +8,7 @@ namespace GSOfficeWawi
 	/// Connection to the MySQL database of a Sage50 Mandant. OK checks the fields and opens the
 	/// connection; on success Cmds.connectionInfo and Cmds.connectionSave hold its connection string.
 	/// </summary>
-	public class FormConnection : Form
+	public class FormConnection : FormDialog
 	{
 		private TextBox textBoxServer;
 		private TextBox textBoxPort;
@@ -43,14 +43,7 @@ namespace GSOfficeWawi
 			Button buttonCancel = new Button { Name = "buttonCancel", Text = "Abbrechen", Left = 260, Top = 165, Width = 75, DialogResult = DialogResult.Cancel };
 			buttonOK.Click += new EventHandler(buttonOK_Click);
 
-			Text = Cmds.MandantName;
-			ClientSize = new System.Drawing.Size(350, 200);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			AcceptButton = buttonOK;
-			CancelButton = buttonCancel;
+			SetupDialog(Cmds.MandantName, 350, 200, buttonOK, buttonCancel);
 			Controls.AddRange(new Control[] { buttonOK, buttonCancel });
 		}
 

@@ -8,7 +8,7 @@ namespace GSOfficeWawi
 	/// address keys. A bound of 0 is open; both 0 selects all addresses. Rows marked 'nocobra' are
 	/// left out.
 	/// </summary>
-	public class FormQueryCustomers : Form
+	public class FormQueryCustomers : FormDialog
 	{
 		private NumericUpDown numericVon;
 		private NumericUpDown numericBis;
@@ -23,14 +23,7 @@ namespace GSOfficeWawi
 			Button buttonCancel = new Button { Name = "buttonCancel", Text = "Abbrechen", Left = 160, Top = 80, Width = 75, DialogResult = DialogResult.Cancel };
 			buttonOK.Click += new EventHandler(buttonOK_Click);
 
-			Text = "Sage Adressen Recherche";
-			ClientSize = new System.Drawing.Size(250, 115);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			AcceptButton = buttonOK;
-			CancelButton = buttonCancel;
+			SetupDialog("Sage Adressen Recherche", 250, 115, buttonOK, buttonCancel);
 			Controls.AddRange(new Control[]
 			{
 				new Label { Text = "Adress-Nr von:", Left = 12, Top = 15, Width = 100 }, numericVon,

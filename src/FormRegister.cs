@@ -10,7 +10,7 @@ namespace GSOfficeWawi
 	/// Registration of this installation: shows its ID and takes the registration code that the
 	/// supplier issued for it. A valid code is stored under HKEY_CURRENT_USER\Software\PrgName.
 	/// </summary>
-	public class FormRegister : Form
+	public class FormRegister : FormDialog
 	{
 		private const string RegistryValue = "Registriercode";
 		private const string CodeSalt = "Belvadex Solution UG / Add-ons für Sage50";
@@ -37,14 +37,7 @@ namespace GSOfficeWawi
 			buttonCancel = new Button { Name = "buttonCancel", Text = "Abbrechen", Left = 310, Top = 80, Width = 75, DialogResult = DialogResult.Cancel };
 			buttonOK.Click += new EventHandler(buttonOK_Click);
 
-			Text = "Registrierung " + Cmds.AppName;
-			ClientSize = new System.Drawing.Size(400, 115);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			StartPosition = FormStartPosition.CenterScreen;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			AcceptButton = buttonOK;
-			CancelButton = buttonCancel;
+			SetupDialog("Registrierung " + Cmds.AppName, 400, 115, buttonOK, buttonCancel);
 			Controls.AddRange(new Control[] { labelId, textBoxId, labelCode, textBoxCode, buttonOK, buttonCancel });
 		}
 
