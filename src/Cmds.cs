@@ -353,12 +353,13 @@ namespace GSOfficeWawi
 
       /// <summary>
       /// Builds one SQL value tuple in FieldNames order, with the key stored as Herkunft. Komwert
-      /// and key are escaped and quoted, while customerNumber goes in unquoted as given. Example:
-      /// TEL1 with Komwert "0123" and customer "17" gives 0,1,17,1,'0123','TEL1'.
+      /// goes in quoted as the caller escaped it, the key escaped and quoted, and customerNumber
+      /// unquoted as given. Example: TEL1 with Komwert "0123" and customer "17" gives
+      /// 0,1,17,1,'0123','TEL1'.
       /// </summary>
       public string Values(string key, string customerNumber)
       {
-        string cN = string.Format("{0},{1},{2},{3},'{4}','{5}'", _dict[key].Komdaten_PK, _dict[key].KomArten_FK, customerNumber, _dict[key].OrdnungsNr, MySqlHelper.EscapeString(_dict[key].Komwert ?? ""), MySqlHelper.EscapeString(key));
+        string cN = string.Format("{0},{1},{2},{3},'{4}','{5}'", _dict[key].Komdaten_PK, _dict[key].KomArten_FK, customerNumber, _dict[key].OrdnungsNr, _dict[key].Komwert ?? "", MySqlHelper.EscapeString(key));
         return cN;
       }
     }

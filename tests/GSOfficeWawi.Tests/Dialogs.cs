@@ -16,6 +16,8 @@ namespace GSOfficeWawi.Tests
     /// </summary>
     static class Dialogs
     {
+        public const string RegisterBox = "Registrierung GSOffice Cobra|FormRegister";
+
         public static List<string> Run(Action call, Action<Form> answer)
         {
             var seen = new List<string>();
@@ -43,6 +45,15 @@ namespace GSOfficeWawi.Tests
             else { f.DialogResult = DialogResult.Cancel; }
         }
 
+        /// <summary>
+        /// Closes the registration dialog with OK, no code typed, so that the job behind the check
+        /// runs; the other dialogs get answer.
+        /// </summary>
+        public static Action<Form> PastRegister(Action<Form> answer)
+        {
+            return f => { if (f is FormRegister) { f.DialogResult = DialogResult.OK; } else { answer(f); } };
+        }
+
         public static T Find<T>(Form f, string name) where T : Control
         {
             return f.Controls.Find(name, true).OfType<T>().First();
@@ -67,12 +78,13 @@ namespace GSOfficeWawi.Tests
             get { return Environment.GetEnvironmentVariable("GSOFFICE_TEST_DB"); }
         }
 
-        public static void Execute(string sql)
+        /// <summary>Runs sql; gives the first column of its first row, if it has one.</summary>
+        public static object Execute(string sql)
         {
             using (var connection = new MySqlConnection(ConnectionString))
             {
                 connection.Open();
-                new MySqlCommand(sql, connection).ExecuteNonQuery();
+                return new MySqlCommand(sql, connection).ExecuteScalar();
             }
         }
     }

@@ -14,8 +14,6 @@ namespace GSOfficeWawi.Tests
     /// </summary>
     public class RegisterTests
     {
-        const string RegisterBox = "Registrierung GSOffice Cobra|FormRegister";
-
         public RegisterTests()
         {
             using (var key = Registry.CurrentUser.CreateSubKey(@"Software\" + Cmds.PrgName))
@@ -35,7 +33,7 @@ namespace GSOfficeWawi.Tests
             bool result = true;
             var seen = Dialogs.Run(() => result = FormRegister.CheckRegister(), Dialogs.CloseAll);
             Assert.False(result);
-            Assert.Equal(new[] { RegisterBox }, seen);
+            Assert.Equal(new[] { Dialogs.RegisterBox }, seen);
             Assert.Equal("", Cmds.GSVersionFrei);
         }
 
@@ -51,7 +49,7 @@ namespace GSOfficeWawi.Tests
                 stayedOpen = f.Visible;
                 f.DialogResult = DialogResult.Cancel;
             });
-            Assert.Equal(new[] { RegisterBox, Cmds.msgCodeError + "|" + Cmds.msgCodeErrorInfo }, seen);
+            Assert.Equal(new[] { Dialogs.RegisterBox, Cmds.msgCodeError + "|" + Cmds.msgCodeErrorInfo }, seen);
             Assert.True(stayedOpen);
             Assert.Null(StoredCode());
         }
@@ -66,7 +64,7 @@ namespace GSOfficeWawi.Tests
                 code = Dialogs.Find<TextBox>(f, "textBoxCode").Text;
                 Dialogs.CloseAll(f);
             });
-            Assert.Equal(new[] { RegisterBox }, seen);
+            Assert.Equal(new[] { Dialogs.RegisterBox }, seen);
             Assert.Equal("?", code);
         }
 
@@ -76,7 +74,7 @@ namespace GSOfficeWawi.Tests
             ErpCompany company = new ErpCompany("x", "x");
             var seen = Dialogs.Run(() => company = new ErpBinding().Bind(), Dialogs.CloseAll);
             Assert.Null(company);
-            Assert.Equal(new[] { RegisterBox }, seen);
+            Assert.Equal(new[] { Dialogs.RegisterBox }, seen);
         }
 
         [Fact]
@@ -97,7 +95,7 @@ namespace GSOfficeWawi.Tests
             var binding = new ErpBinding();
             Assert.Null(binding.CreateSession());
             var seen = Dialogs.Run(() => binding.Login(new ErpCompany(Cmds.MandantName, TestDb.ConnectionString), "user"), Dialogs.CloseAll);
-            Assert.Equal(new[] { RegisterBox }, seen);
+            Assert.Equal(new[] { Dialogs.RegisterBox }, seen);
             Assert.Null(binding.CreateSession());
         }
 
@@ -133,7 +131,7 @@ namespace GSOfficeWawi.Tests
             Assert.Null(results[2]);
             Assert.NotNull(results[3]);
             var checkError = Cmds.msgError + "|" + Cmds.msgCheckError + "\n\n" + Cmds.msgCodeError;
-            Assert.Equal(Enumerable.Repeat(new[] { RegisterBox, checkError }, 5).SelectMany(x => x).Concat(new[] { RegisterBox }), seen);
+            Assert.Equal(Enumerable.Repeat(new[] { Dialogs.RegisterBox, checkError }, 5).SelectMany(x => x).Concat(new[] { Dialogs.RegisterBox }), seen);
         }
 
         [Fact]
