@@ -1,4 +1,6 @@
-using System.Windows.Forms;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Cobra.ErpConnectBL.Helper;
 using Cobra.ErpConnectBL.Interfaces;
 using Xunit;
@@ -21,6 +23,53 @@ namespace GSOfficeWawi.Tests
         static FieldValue Text(string name, string value)
         {
             return new FieldValue { Name = name, Type = FieldType.AlphaNumeric, Value = value };
+        }
+
+        /// <summary>Reads the rows of an open import: each address key, a string, with its KundNr.</summary>
+        static Dictionary<string, object> ReadAll(ErpBinding binding)
+        {
+            var rows = new Dictionary<string, object>();
+            for (IFieldValue[] row = binding.Next(); row != null; row = binding.Next())
+            { rows.Add((string)row[0].Value, row.First(v => v.Name == "KundNr").Value); }
+            return rows;
+        }
+
+        static IEnumerable<string> Mine(Dictionary<string, object> rows)
+        {
+            return rows.Keys.Where(k => k.StartsWith("92")).OrderBy(k => k);
+        }
+
+        [Fact]
+        public void Import_GivesRowsKeyFirstWithoutNocobra_FromDateLeavesOutOlderAndNull()
+        {
+            TestDb.Execute("DELETE FROM sg_adressen WHERE SG_Adressen_PK BETWEEN 9201 AND 9204; DELETE FROM sg_kunden WHERE SG_Kunden_PK = 9201;" +
+                "INSERT INTO sg_kunden (SG_Kunden_PK, KundNr) VALUES (9201, 'K-9201');" +
+                "INSERT INTO sg_adressen (SG_Adressen_PK, SG_Kunden_FK, Name, Letzterkontakt, fld03) VALUES " +
+                "(9201, 9201, 'Neu', '2024-06-01 08:00:00', NULL), (9202, NULL, 'Alt', '2024-05-31 23:59:00', NULL), (9203, NULL, 'Nein', '2024-07-01', 'nocobra'), (9204, NULL, 'Leer', NULL, NULL);");
+            var binding = new ErpBinding();
+            IErpSession session = null;
+            int count = -1;
+            Dictionary<string, object> all = null, recent = null;
+
+            var seen = Dialogs.Run(() =>
+            {
+                binding.Login(company, "user");
+                session = binding.CreateSession();
+                Assert.True(binding.Open(binding.AdressMetaInfo));
+                count = binding.Count;
+                all = ReadAll(binding);
+                Assert.True(binding.Open(binding.AdressMetaInfo, new DateTime(2024, 6, 1, 12, 0, 0)));
+                recent = ReadAll(binding);
+            }, Dialogs.PastRegister(Dialogs.CloseAll));
+
+            Assert.NotNull(session);
+            Assert.Equal(all.Count, count);
+            Assert.Equal("K-9201", all["9201"]);
+            Assert.Equal(DBNull.Value, all["9204"]);
+            Assert.Equal(new[] { "9201", "9202", "9204" }, Mine(all));
+            Assert.Equal(new[] { "9201" }, Mine(recent));
+            string notice = Cmds.msgInfo + "|FormAdressImportInfo";
+            Assert.Equal(new[] { Dialogs.RegisterBox, Dialogs.RegisterBox, notice, Dialogs.RegisterBox, notice }, seen);
         }
 
         [Fact]
