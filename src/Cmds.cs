@@ -104,7 +104,7 @@ namespace GSOfficeWawi
     {
       string[] v;
       v = kommentar.Split(' ');
-      if (v.Length > 0)
+      if (v.Length > 1)
       {
         string[] w;
         w = v[1].Split('.');
