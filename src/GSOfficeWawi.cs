@@ -83,9 +83,9 @@ namespace GSOfficeWawi
 
 					DataRowView drv = (rowObject as DataRowView);
 					if (drv.Row.Table.Columns[0].ToString() == "XXXID1")
-					{ FormBelege.ShowFormBelege((int)drv.Row.ItemArray[0]); }
+					{ FormBelege.ShowFormBelege(Convert.ToInt32(drv.Row.ItemArray[0])); }
 				}
-				catch (Exception) { }
+				catch (Exception ex) { MessageBox.Show(Cmds.msgBelegeError + "\n\n" + ex.Message, Cmds.msgError, MessageBoxButtons.OK, MessageBoxIcon.Error); }
 			}
 		}
 		public CommandItem[] GetContextMenuForRow(object rowObject)
