@@ -297,7 +297,7 @@ namespace GSOfficeWawi
 						if (sqlInsertUpdateKom != "")
 						{
 							try { new MySqlCommand(sqlInsertUpdateKom, innerConnection).ExecuteNonQuery(); }
-							catch (Exception) { }
+							catch (Exception) { result = false; }
 						}
 					}
 				}
