@@ -359,8 +359,7 @@ namespace GSOfficeWawi
       /// </summary>
       public string Values(string key, string customerNumber)
       {
-        string cN = string.Format("{0},{1},{2},{3},'{4}','{5}'", _dict[key].Komdaten_PK, _dict[key].KomArten_FK, customerNumber, _dict[key].OrdnungsNr, _dict[key].Komwert ?? "", MySqlHelper.EscapeString(key));
-        return cN;
+        return string.Format("{0},{1},{2},{3},'{4}','{5}'", _dict[key].Komdaten_PK, _dict[key].KomArten_FK, customerNumber, _dict[key].OrdnungsNr, _dict[key].Komwert ?? "", MySqlHelper.EscapeString(key));
       }
     }
     public class ArtikelData
