@@ -432,7 +432,6 @@ namespace GSOfficeWawi
 
             // Column 0 is always the address key, ahead of the caller's fields. Next relies on
             // this position to hand out the key as a string, so the key must stay the first entry.
-            fieldMeta = null;
             fieldMeta = new List<IFieldMetaInformation>();
             fieldMeta.Add(adressenKey);
             fieldMeta.AddRange(recordFields);
@@ -501,7 +500,7 @@ namespace GSOfficeWawi
                     for (int i = 0; i < fieldValues.Length; i++)
                     {
                         // adressennr den key einfügen Anpassung / Änderung den key anschalten
-                        fieldValues[i].Value = (fieldMeta[i] == adressenKey) ? reader[i].ToString() : fieldValues[i].Value = reader[i];
+                        fieldValues[i].Value = (fieldMeta[i] == adressenKey) ? reader[i].ToString() : reader[i];
                     }
                     return fieldValues;
                 }
