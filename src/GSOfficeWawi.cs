@@ -62,7 +62,6 @@ namespace GSOfficeWawi
 				innerConnection.Open();
 				using (var dataAdapter = new MySqlDataAdapter(commandName, innerConnection))
 				{
-					dataAdapter.SelectCommand = new MySqlCommand(commandName, innerConnection);
 					dataAdapter.Fill(dt);
 					return dt;
 				}
@@ -109,7 +108,7 @@ namespace GSOfficeWawi
 
 			if (mode == TransferMode.SaveErpisObendrauf)
 			{
-				if (MessageBox.Show(String.Format(Cmds.msgDataExportConfirm), Cmds.msgConfirmation, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+				if (MessageBox.Show(Cmds.msgDataExportConfirm, Cmds.msgConfirmation, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 				{ return false; }
 			}
 
@@ -176,7 +175,7 @@ namespace GSOfficeWawi
 									parmsval.Add(values[i].Value.ToString());
 									break;
 								case FieldType.String:
-									string fName = values[i].Name.ToString().ToUpper();
+									string fName = values[i].Name.ToUpper();
 									paramVal = MySqlHelper.EscapeString(values[i].Value.ToString());
 									parmsval.Add(String.Format("'{0}'", paramVal));
 
@@ -256,7 +255,7 @@ namespace GSOfficeWawi
 					{
 						string safeCustomerNumber = MySqlHelper.EscapeString(customerNumber);
 
-						for (int i = 0; i < parms.ToArray().Length; i++)
+						for (int i = 0; i < parms.Count; i++)
 						{ parmsupdate.Add(String.Format("{0}={1}", parms[i], parmsval[i])); }
 
 						sqlInsertUpdate = String.Format("UPDATE {0} SET {1} WHERE {2}='{3}';",
